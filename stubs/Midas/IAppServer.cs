@@ -1,0 +1,18 @@
+// Stand-in for the interop assembly of Delphi's MIDAS type library (Midas), which can't be had
+// here: only the interface IAppServer, with the members that KNmMdape implements.
+namespace Midas
+{
+    /// <summary>
+    /// The provider calls that a MIDAS client makes on its application server.
+    /// </summary>
+    public interface IAppServer
+    {
+        object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData);
+        object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData);
+        object AS_DataRequest(string ProviderName, object Data);
+        object AS_GetProviderNames();
+        object AS_GetParams(string ProviderName, ref object OwnerData);
+        object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData);
+        void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData);
+    }
+}
