@@ -13,9 +13,10 @@ namespace AppServer
 {
     /// <summary>
     /// One instance a session; every call but ProgramLogin needs a successful login in the same
-    /// session.
+    /// session. Mono sends a FaultException's reason to the caller only with
+    /// IncludeExceptionDetailInFaults.
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServerService : IKNmMdapeWCF
     {
         string user;
