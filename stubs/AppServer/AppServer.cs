@@ -175,7 +175,7 @@ namespace AppServer
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8523;
             ServiceHost host = Open(port);
-            Console.WriteLine("AppServer listening on net.tcp://localhost:" + port + "/KNmMdapeWCF; Enter stops it");
+            Console.WriteLine("AppServer listening on " + host.Description.Endpoints[0].Address + "; Enter stops it");
             if (Console.ReadLine() == null)
             {
                 Thread.Sleep(Timeout.Infinite);
