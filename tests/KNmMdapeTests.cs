@@ -175,6 +175,8 @@ namespace Tests
             Login(generic);
             KNmMdape execute = new KNmMdape();
             Login(execute);
+            KNmMdape login = new KNmMdape();
+            Login(login);
             host.Abort();
             host = AppServer.Program.Open(port);
 
@@ -184,8 +186,13 @@ namespace Tests
             object dataOut;
             Assert.Contains(Expired, Assert.Throws<COMException>(() => generic.Generic(DBNull.Value, out dataOut)).Message);
             Assert.Throws<COMException>(() => execute.AS_Execute("dsp", "update", ref value, ref value));
+            string error;
+            Assert.Equal(0, login.ProgramLogin(new object[] { "ana" }, out dataOut, out error));
+            Assert.Equal(0, dataOut);
+            Assert.NotEmpty(error);
             generic.Dispose();
             execute.Dispose();
+            login.Dispose();
         }
 
         [Fact]
