@@ -46,7 +46,7 @@ namespace KNmMdapeBD
 
         /// <summary>
         /// Rebuilds the channel from the saved connection arguments and repeats the saved login. A
-        /// login result of 1 is turned into a COMException carrying the server's error text. Runs
+        /// login result of 1 is turned into a COMException carrying the login's error text. Runs
         /// outside any try, so a failure here escapes the caller's catch blocks unwrapped.
         /// </summary>
         private void InicializaServer()
@@ -358,17 +358,17 @@ namespace KNmMdapeBD
             }
             catch (CommunicationException ex)
             {
-                // A lost connection or timeout returns 0 with the exception text instead of
-                // throwing, so InicializaServer does not treat it as a failed login.
+                // A lost connection or timeout returns 1 with the exception text instead of
+                // throwing, so InicializaServer and the client treat it as a failed login.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception Exp)
             {

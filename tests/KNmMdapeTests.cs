@@ -187,7 +187,7 @@ namespace Tests
             Assert.Contains(Expired, Assert.Throws<COMException>(() => generic.Generic(DBNull.Value, out dataOut)).Message);
             Assert.Throws<COMException>(() => execute.AS_Execute("dsp", "update", ref value, ref value));
             string error;
-            Assert.Equal(0, login.ProgramLogin(new object[] { "ana" }, out dataOut, out error));
+            Assert.Equal(1, login.ProgramLogin(new object[] { "ana" }, out dataOut, out error));
             Assert.Equal(0, dataOut);
             Assert.NotEmpty(error);
             generic.Dispose();
