@@ -303,13 +303,17 @@ namespace KNmMdapeBD
 		#endregion
 
 		/// <summary>
-		/// Saves the arguments so InicializaServer can rebuild the channel later, then replaces com
-		/// with a new channel. Any previous channel is not closed here.
+		/// Saves the arguments so InicializaServer can rebuild the channel later, aborts any
+		/// previous channel, which may be faulted, then replaces com with a new channel.
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB)
 		{
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
 			ServiceWrapper<IKNmMdapeWCF> channelFactory = new ServiceWrapper<IKNmMdapeWCF>(valueA, valueB);
 			com = channelFactory.Channel;
 		}
