@@ -41,8 +41,8 @@ namespace KNmMdapeBD
         /// <summary>
         /// Connection arguments from the last Set_Appserver call, reused to rebuild the channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_server;
+        string g_service;
 
         /// <summary>
         /// Rebuilds the channel from the saved connection arguments and repeats the saved login. A
@@ -51,7 +51,7 @@ namespace KNmMdapeBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             // ProgramLogin overwrites g_data_in with the same saved value, so the payload kept for
             // the next retry does not change.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -308,8 +308,8 @@ namespace KNmMdapeBD
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB)
 		{
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = valueA;
+            g_service = valueB;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();

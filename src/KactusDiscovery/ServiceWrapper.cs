@@ -4,16 +4,16 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Builds the WCF channel of contract T to the application server at
-    /// net.tcp://{valueA}/{valueB}, valueA being the server as host:port and valueB the service's
-    /// name. net.tcp gives the session that the contract requires.
+    /// net.tcp://{server}/{service}, server being host:port and service the service's name.
+    /// net.tcp gives the session that the contract requires.
     /// </summary>
     public class ServiceWrapper<T>
     {
         ChannelFactory<T> factory;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string server, string service)
         {
-            factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + server + "/" + service));
         }
 
         /// <summary>
