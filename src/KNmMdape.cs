@@ -23,7 +23,7 @@ namespace KNmMdapeBD
         /// Appended after the exception type name when a timeout or lost connection is reported
         /// instead of retried, so the client sees the session-expired text.
         /// </summary>
-        String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        String SessionExpiredMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
 		/// <summary>
 		/// Null until Set_Appserver runs; every forwarding method dereferences it, so calls made
@@ -190,7 +190,7 @@ namespace KNmMdapeBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message); 
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage); 
             }
             catch (Exception Exp)
 			{
@@ -215,7 +215,7 @@ namespace KNmMdapeBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message); 
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage); 
             }
             catch (Exception Exp)
 			{
@@ -240,7 +240,7 @@ namespace KNmMdapeBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message); 
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage); 
             }
             catch (Exception Exp)
 			{
@@ -265,7 +265,7 @@ namespace KNmMdapeBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message); 
+                throw new COMException(tex.GetType().FullName + SessionExpiredMessage); 
             }
             catch (Exception Exp)
 			{
@@ -293,7 +293,7 @@ namespace KNmMdapeBD
 			}
 			catch (TimeoutException ex)
 			{
-                throw new COMException(ex.GetType().FullName + Message); 
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage); 
 			}
 			catch (Exception Exp)
 			{
@@ -407,11 +407,11 @@ namespace KNmMdapeBD
             {
                 // Lost connection and timeout are both reported as an expired session, with no
                 // retry.
-                throw new COMException(cex.GetType().FullName + Message);
+                throw new COMException(cex.GetType().FullName + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception Exp)
             {
@@ -430,11 +430,11 @@ namespace KNmMdapeBD
             }
             catch (CommunicationException cex)
             {
-                throw new COMException(cex.GetType().FullName + "  " + Message);
+                throw new COMException(cex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception Exp)
             {
@@ -453,11 +453,11 @@ namespace KNmMdapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception Exp)
             {
@@ -479,11 +479,11 @@ namespace KNmMdapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception Exp)
             {
@@ -503,11 +503,11 @@ namespace KNmMdapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception Exp)
             {
@@ -527,11 +527,11 @@ namespace KNmMdapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception Exp)
             {
