@@ -314,8 +314,7 @@ namespace KNmMdapeBD
             {
                 ((IClientChannel)com).Abort();
             }
-			ServiceWrapper<IKNmMdapeWCF> channelFactory = new ServiceWrapper<IKNmMdapeWCF>(valueA, valueB);
-			com = channelFactory.Channel;
+			com = new ServiceWrapper<IKNmMdapeWCF>(valueA, valueB).Channel;
 		}
 		
 		private void OnChannelFaulted(object sender, EventArgs e)
